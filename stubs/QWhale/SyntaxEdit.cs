@@ -122,9 +122,9 @@ namespace QWhale.Editor
 		{
 			string sText = this.tbText.Text;
 			int iPos = 0;
-			for (int i = 1; i < iLine && sText.IndexOf('\n', iPos) >= 0; i++)
+			for (int i = 1, iNext; i < iLine && (iNext = sText.IndexOf('\n', iPos)) >= 0; i++)
 			{
-				iPos = sText.IndexOf('\n', iPos) + 1;
+				iPos = iNext + 1;
 			}
 			this.SelectText(iPos, 0);
 		}
@@ -138,10 +138,11 @@ namespace QWhale.Editor
 				regex = new Regex((options & SearchOptions.WholeWordsOnly) != 0 ? @"\b" + sPattern + @"\b" : sPattern, RegexOptions.IgnoreCase);
 			}
 
-			Match oMatch = regex.Match(this.tbText.Text, this.tbText.SelectionStart + this.tbText.SelectionLength);
+			string sContent = this.tbText.Text;
+			Match oMatch = regex.Match(sContent, this.tbText.SelectionStart + this.tbText.SelectionLength);
 			if (!oMatch.Success)
 			{
-				oMatch = regex.Match(this.tbText.Text);
+				oMatch = regex.Match(sContent);
 			}
 			if (!oMatch.Success)
 			{
