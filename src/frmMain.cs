@@ -876,7 +876,9 @@ namespace FSE
 			// They need to save but don't have a place to save to... save as it is!
 			if (CONFIG.SaveScriptFilename == null)
 			{
-				return actDoSaveAs();
+				// Save As to an .htm name only exports HTML and leaves the script dirty, so that
+				// does not count as saved.
+				return actDoSaveAs() && !CONFIG.bDirty;
 			}
 
 			return SaveScript(CONFIG.SaveScriptFilename);
@@ -1123,7 +1125,7 @@ namespace FSE
 				// of the screen that contains that point and the far edge is also outside. In that
 				// case the window moves to (20,20) so that it can be reached again.
 				if ((((scrnSaved.Bounds.Top > f.Top) || (scrnSaved.Bounds.Left > f.Left)) && ((scrnSaved.Bounds.Left > (f.Left + f.Width)) || (scrnSaved.Bounds.Top > (f.Top + f.Height)))) ||
-					(((((scrnSaved.Bounds.Top + scrnSaved.Bounds.Height) < f.Top) || ((scrnSaved.Bounds.Left + scrnSaved.Bounds.Width) < f.Left)) && (((scrnSaved.Bounds.Left + scrnSaved.Bounds.Width) > (f.Left + f.Width)) || (scrnSaved.Bounds.Top + scrnSaved.Bounds.Height) > (f.Top + f.Height)))))
+					(((((scrnSaved.Bounds.Top + scrnSaved.Bounds.Height) < f.Top) || ((scrnSaved.Bounds.Left + scrnSaved.Bounds.Width) < f.Left)) && (((scrnSaved.Bounds.Left + scrnSaved.Bounds.Width) < (f.Left + f.Width)) || (scrnSaved.Bounds.Top + scrnSaved.Bounds.Height) < (f.Top + f.Height)))))
 				{
 					f.Top = f.Left = 20;
 				}
@@ -1169,6 +1171,7 @@ namespace FSE
 			// invariant culture so that the float.TryParse in RetrieveFormSettings reads it the
 			// same way whatever the locale (for example "8.25", not "8,25").
 			oSettings.SetValue("FontSize", f.lblInfo.Font.Size.ToString(CultureInfo.InvariantCulture));
+			oSettings.Close();
 		}
 
 		private void frmMain_Load(object sender, System.EventArgs e)
