@@ -1156,7 +1156,7 @@ namespace FSE
 			// A maximized or minimized window reports its restored bounds badly. The form is
 			// hidden and set back to Normal so that Top, Left, Height and Width below hold the
 			// normal-state geometry and the window does not flash while this happens.
-			if (0 != ((int)f.WindowState))
+			if (FormWindowState.Normal != f.WindowState)
 			{
 				f.Hide();
 				f.WindowState = FormWindowState.Normal;
